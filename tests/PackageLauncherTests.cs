@@ -61,13 +61,18 @@ public class PackageLauncherTests : IDisposable
         string manifest = Manifest();
         string target = Target(manifest);
         string[][] files = manifest.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line => line.Split('\t')).ToArray();
+        void AssertUnpacked()
+        {
+            foreach (string[] file in files)
+            {
+                Assert.Equal(file[0], Sha256(File.ReadAllBytes(Path.Combine(target, file[1]))));
+            }
+        }
+
         Assert.Equal(0, Run(Launcher, "--verify-package", out string output));
         Assert.Equal("", output);
         Assert.False(Directory.Exists(Path.Combine(target, "tmp")));
-        foreach (string[] file in files)
-        {
-            Assert.Equal(file[0], Sha256(File.ReadAllBytes(Path.Combine(target, file[1]))));
-        }
+        AssertUnpacked();
 
         DateTime old = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         File.SetLastWriteTimeUtc(Path.Combine(target, files[0][1]), old);
@@ -75,10 +80,7 @@ public class PackageLauncherTests : IDisposable
         File.Delete(Path.Combine(target, files[2][1]));
         Assert.Equal(0, Run(Launcher, "--verify-package", out output));
         Assert.Equal(old, File.GetLastWriteTimeUtc(Path.Combine(target, files[0][1])));
-        foreach (string[] file in files)
-        {
-            Assert.Equal(file[0], Sha256(File.ReadAllBytes(Path.Combine(target, file[1]))));
-        }
+        AssertUnpacked();
     }
 
     [Fact]
